@@ -1,4 +1,5 @@
 using Sitecore.Migration.Legacy.Protobuf.Models;
+using Sitecore.Migration.Legacy.ProtobufChunk.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;

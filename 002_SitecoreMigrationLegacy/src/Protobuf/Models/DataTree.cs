@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using Sitecore.Data.ItemsTransfer.Abstractions;
 
 namespace Sitecore.Migration.Legacy.Protobuf.Models
 {

@@ -4,6 +4,7 @@ namespace Sitecore.Migration.Legacy.ProtobufChunk.Models
   using System.Collections.Generic;
   using System.Diagnostics.CodeAnalysis;
   using System.Linq;
+  using Sitecore.Migration.Legacy.Protobuf.Models;
 
   /// <summary>
   /// Settings for one chunk-based transfer; all are fixed at construction except the job lifetime.

@@ -1,0 +1,6 @@
+namespace Sitecore.Data.ItemsTransfer.Proto
+{
+  internal class HeaderDataMarker
+  {
+  }
+}
