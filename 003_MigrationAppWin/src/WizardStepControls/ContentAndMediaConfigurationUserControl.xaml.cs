@@ -8,7 +8,7 @@ using Migration.App.Win.Utilities;
 using Migration.App.Win.ViewModels;
 using Migration.Core;
 using Migration.Core.Services;
-using Migration.Core.Settings.MigrationSettingsSection.ContentSettings;
+using Migration.Core.Settings;
 using Migration.Core.Utilities;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
 using RichTextBox = System.Windows.Controls.RichTextBox;
