@@ -24,7 +24,7 @@ public class ContentMigrationTests(StubFixture stubs)
         var (environment, wizard) = CreateWizard();
         var paths = new[] { "/sitecore/content/Home", "/sitecore/media library/Images" };
         wizard.Settings.Content.ContentItems.AddRange(paths.Select(path => new ContentItem { Path = path }));
-        wizard.Settings.Content.ItemsPerRaif = 2;
+        wizard.Settings.Content.ItemsPerRaif = 3;
         wizard.Settings.Content.RaifMediaSizeLimit = 100000;
 
         await new ProtobufWizard(environment, wizard).Step_MigrateFromSource("1", false);
