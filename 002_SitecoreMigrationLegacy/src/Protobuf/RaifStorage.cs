@@ -71,18 +71,17 @@ namespace Sitecore.Migration.Legacy.Protobuf
             {
                 itemCount++;
                 chunkSize += item.Size;
-                // A batch closes when adding this item would pass the size limit or the count
-                // reaches the per-batch number; the current item then starts the next batch.
-                if (chunkSize > chunkSizeLimit || itemCount >= itemsPerRaif)
+                // A batch closes when adding this item would pass the size limit or the per-batch
+                // number; the current item then starts the next batch.
+                if (chunkSize > chunkSizeLimit || itemCount > itemsPerRaif)
                 {
                     chunkIndex++;
                     // The new batch starts with this item's size already counted, so a single item
                     // larger than the limit still forms its own batch.
                     chunkSize = item.Size;
-                    // The count resets to zero although this item opens the new batch, so later
-                    // batches hold one more item than the first; with 3 per batch, sizes are 2,
-                    // then 3, 3.
-                    itemCount = 0;
+                    // The count starts at one, for this item opens the new batch; with 3 per
+                    // batch, sizes are 3, 3, 3.
+                    itemCount = 1;
                 }
 
                 if (chunks.ContainsKey(chunkIndex))
