@@ -236,8 +236,8 @@ public partial class ContentAndMediaConfigurationUserControl : UserControl
         TreeViewItem? contentTreeViewItem = TreeHelper.GetParentControl<StackPanel>((CheckBox)sender)?.GetParentControl<TreeViewItem>();
         var contentItemViewModel = (ContentItemViewModel)contentTreeViewItem.Tag;
         var indeterminateContentItemViewModels = new List<ContentItemViewModel>();
-        // Returns the clicked item and every tracked item whose path contains its path, using a
-        // substring match, so "/a/b" also matches "/x/a/b/c".
+        // Returns the clicked item and every tracked item under its path, so "/a/b" matches
+        // "/a/b/c" but not "/a/b2" or "/x/a/b/c".
         List<ContentItemViewModel> subContentItemViewModels = GetContentItemViewModels(contentItemViewModel, indeterminateContentItemViewModels);
 
         // IsChecked already holds the new value, because the binding updates before Click is
@@ -299,7 +299,7 @@ public partial class ContentAndMediaConfigurationUserControl : UserControl
             {
                 ContentItemViewModel childContentItemViewModel = ContentItemViewModels[key];
                 if (childContentItemViewModel is not null &&
-                    childContentItemViewModel.Path.Contains(contentItemViewModel.Path, StringComparison.OrdinalIgnoreCase))
+                    (childContentItemViewModel.Path + "/").StartsWith(contentItemViewModel.Path + "/", StringComparison.OrdinalIgnoreCase))
                 {
                     contentItemViewModels.Add(childContentItemViewModel);
                 }
@@ -349,7 +349,7 @@ public partial class ContentAndMediaConfigurationUserControl : UserControl
             flowDocument.Blocks.Add(paragraph);
         }
 
-        // This is an O(n²) pass. Both entries of any pair where one path contains the other,
+        // This is an O(n²) pass. Both entries of any pair where one path lies under the other,
         // ignoring case, turn red.
         foreach (var paragraph in flowDocument.Blocks.Cast<Paragraph>())
         {
@@ -358,7 +358,7 @@ public partial class ContentAndMediaConfigurationUserControl : UserControl
             {
                 var paraText = ((Run)para.Inlines.First()).Text;
                 if (!string.Equals(paragraphText, paraText, StringComparison.OrdinalIgnoreCase) &&
-                    paragraphText.Contains(paraText, StringComparison.OrdinalIgnoreCase))
+                    paragraphText.StartsWith(paraText + "/", StringComparison.OrdinalIgnoreCase))
                 {
                     paragraph.Foreground = Brushes.Red;
                     para.Foreground = Brushes.Red;

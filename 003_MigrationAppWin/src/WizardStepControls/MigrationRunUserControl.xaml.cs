@@ -99,7 +99,15 @@ namespace Migration.App.Win.WizardStepControls
             // not awaited and its result is discarded.
             _ = Task.Run(async () =>
             {
-                await WizViewModel.Wiz.WizardBegin();
+                try
+                {
+                    await WizViewModel.Wiz.WizardBegin();
+                }
+                catch (Exception ex)
+                {
+                    // A failed begin is logged and the run goes on, so it still ends below.
+                    Log.Error(ex.ToString());
+                }
 
                 // Check Time
                 Stopwatch stopwatch = Stopwatch.StartNew();
@@ -110,16 +118,24 @@ namespace Migration.App.Win.WizardStepControls
                     try
                     {
                         ProtobufWizard wizProtobuf = new ProtobufWizard(WizViewModel.Env, WizViewModel.Wiz);
-                        // Any visibility change, such as the window closing, cancels the content
-                        // migration and waits one second for it to react.
-                        this.IsVisibleChanged += (sender, e) =>
+                        // Any visibility change during this run, such as the window closing,
+                        // cancels the content migration and waits one second for it to react.
+                        DependencyPropertyChangedEventHandler cancelOnVisibleChanged = (sender, e) =>
                         {
                             wizProtobuf.MigrationCancellationTokenSource.Cancel();
                             Thread.Sleep(TimeSpan.FromSeconds(1));
 
                             Log.Info("EventHandler: System.Windows.UIElement.IsVisibleChanged (System.Windows.Window.Close method) event triggered.");
                         };
-                        await wizProtobuf.Step_MigrateFromSource("1", false);
+                        this.IsVisibleChanged += cancelOnVisibleChanged;
+                        try
+                        {
+                            await wizProtobuf.Step_MigrateFromSource("1", false);
+                        }
+                        finally
+                        {
+                            this.IsVisibleChanged -= cancelOnVisibleChanged;
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -170,7 +186,14 @@ namespace Migration.App.Win.WizardStepControls
                 Log.Info($"Stopwatch:{stopwatch.ElapsedMilliseconds} ms");
                 Log.Info("");
 
-                await WizViewModel.Wiz.WizardEnd();
+                try
+                {
+                    await WizViewModel.Wiz.WizardEnd();
+                }
+                catch (Exception ex)
+                {
+                    Log.Error(ex.ToString());
+                }
 
                 Log.Info($"Log file path: {Log.FilePath}");
 
