@@ -20,7 +20,7 @@ namespace Sitecore.Migration.Legacy.Protobuf
                 // precede media batches in the result.
                 return items
                     .GroupBy(item => item.IsMediaItem)
-                    .OrderBy(pair => pair.Key)
+                    .OrderBy(group => group.Key)
                     .SelectMany(group => group.Key
                         ? GetMediaItemList(group, sitecoreDatabaseName, chunkSizeLimit, itemsPerRaif)
                         : GetItemList(group, sitecoreDatabaseName, itemsPerRaif))
@@ -61,7 +61,7 @@ namespace Sitecore.Migration.Legacy.Protobuf
             long chunkSizeLimit,
             int itemsPerRaif)
         {
-            var chunkSize = (long)0;
+            var chunkSize = 0L;
             var chunkIndex = 0;
             var chunks = new Dictionary<int, List<Guid>>();
 

@@ -85,8 +85,8 @@ namespace Sitecore.Migration.Legacy.Protobuf.Services
 
         public string ConsumeBlob(string requestBaseUri, string requestAuthorizationBearerToken, string blobName, string databaseName)
         {
-            var seriazliedFile = new Dictionary<string, string> { { "databaseName", databaseName }, { "fileName", $"blob://{blobName}" } };
-            var requestUri = CreateRequestUri(requestBaseUri, @"/sitecore/shell/api/v2/ItemsTransfer/ConsumeFile", seriazliedFile);
+            var queryString = new Dictionary<string, string> { { "databaseName", databaseName }, { "fileName", $"blob://{blobName}" } };
+            var requestUri = CreateRequestUri(requestBaseUri, @"/sitecore/shell/api/v2/ItemsTransfer/ConsumeFile", queryString);
             var request = GetHttpWebRequest(requestUri, "GET", requestAuthorizationBearerToken);
             var response = GetHttpWebResponse(request);
             // Any exception text turns the result into a status description instead of the server
