@@ -9,8 +9,8 @@ using LegacyHttpService = Sitecore.Migration.Legacy.Protobuf.Services.HttpServic
 namespace Migration.Core;
 
 /// <summary>
-/// Content migration: joins the wizard's settings to part 002, which batches the items (RAIF) and
-/// makes the target's calls.
+/// Content migration: joins the wizard's settings to the legacy library, which batches the items
+/// (RAIF) and makes the target's calls.
 /// </summary>
 public class ProtobufWizard
 {
