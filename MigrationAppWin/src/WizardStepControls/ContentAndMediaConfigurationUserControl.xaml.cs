@@ -440,8 +440,7 @@ public partial class ContentAndMediaConfigurationUserControl : UserControl
             return;
         }
 
-        IEnumerable<ContentItemViewModel> contentItemViewModelList = contentTreeViewItems;
-        foreach (ContentItemViewModel contentItemViewModel in contentItemViewModelList ??
+        foreach (ContentItemViewModel contentItemViewModel in contentTreeViewItems ??
                                                               Enumerable.Empty<ContentItemViewModel>())
         {
             var childContentTreeViewItem = new TreeViewItem();
@@ -453,7 +452,7 @@ public partial class ContentAndMediaConfigurationUserControl : UserControl
             var checkBox = new CheckBox();
             checkBox.Name = "TreeViewItemCheckBox";
             checkBox.Focusable = false;
-            checkBox.Click += new RoutedEventHandler(ContentTreeViewItemCheckBox_Click);
+            checkBox.Click += ContentTreeViewItemCheckBox_Click;
             checkBox.VerticalAlignment = VerticalAlignment.Center;
             var label = new Label();
             label.Content = contentItemViewModel.Name;

@@ -48,8 +48,8 @@ namespace Migration.App.Win.WizardStepControls
         /// </summary>
         private void UserControl_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            var isVisible = (bool)e.NewValue;
-            if (!isVisible)
+            var isEnabled = (bool)e.NewValue;
+            if (!isEnabled)
             {
                 SaveState();
             }
@@ -83,6 +83,7 @@ namespace Migration.App.Win.WizardStepControls
             {
                 MigrateTypeErrorTextBlock.Visibility = Visibility.Visible;
             }
+            else
             {
                 // The error text is hidden again as soon as either box is checked; otherwise it
                 // stays as the block above set it.

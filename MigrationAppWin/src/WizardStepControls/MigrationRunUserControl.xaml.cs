@@ -161,7 +161,7 @@ namespace Migration.App.Win.WizardStepControls
                         if (!string.IsNullOrWhiteSpace(sitecoreXmCloudManagementAccessToken))
                         {
                             IEnumerable<Users.Models.UserModel> sourceUsers = await WizViewModel.UserWiz.GetSourceUsersAsync(WizViewModel.Wiz.Settings.Source.SitecoreCmBaseUri, WizViewModel.Wiz.Settings.Users.Developer.Domains, WizViewModel.Wiz.Settings.Users.Handler.Cookies).ConfigureAwait(false);
-                            var responseModel = await WizViewModel.UserWiz.InviteUsersToSitecorePortalAsync(sourceUsers, WizViewModel.Wiz.Settings.Users.Developer.OrganizationId, sitecoreXmCloudManagementAccessToken, WizViewModel.Wiz.Settings.Target.SitecoreXmCloudEnvironmentId, WizViewModel.Wiz.Settings.Users.EnvironmentTenantState.Active).ConfigureAwait(false);
+                            await WizViewModel.UserWiz.InviteUsersToSitecorePortalAsync(sourceUsers, WizViewModel.Wiz.Settings.Users.Developer.OrganizationId, sitecoreXmCloudManagementAccessToken, WizViewModel.Wiz.Settings.Target.SitecoreXmCloudEnvironmentId, WizViewModel.Wiz.Settings.Users.EnvironmentTenantState.Active).ConfigureAwait(false);
 
                             // The token is dropped as soon as the invitations are sent.
                             sitecoreXmCloudManagementAccessToken = null;

@@ -96,18 +96,17 @@ public partial class SourceUsersConfigurationUserControl : UserControl
 
             // ConfigureAwait(false) lets the continuations run off the UI thread, so every control
             // access after this point goes through Dispatcher.Invoke.
-            var c = await _wizViewModel.UserWiz.EstablishOnPremConnection(
+            _cookies = await _wizViewModel.UserWiz.EstablishOnPremConnection(
               sitecoreUrl,
               this.SitecoreCmUserNameTextBox.Text,
               this.SitecoreCmPasswordPasswordBox.Password).ConfigureAwait(false);
 
-            _cookies = c;
-            var r = await _wizViewModel.UserWiz.GetSourceDomainsAsync(sitecoreUrl, _cookies).ConfigureAwait(false);
+            var domainUsers = await _wizViewModel.UserWiz.GetSourceDomainsAsync(sitecoreUrl, _cookies).ConfigureAwait(false);
 
             // ensure any changes to the UI are done on the UI thread
             this.Dispatcher.Invoke(() =>
             {
-                var result = r.Select(du => new { du.Domain.Name, du.UsersCount }).ToList();
+                var result = domainUsers.Select(du => new { du.Domain.Name, du.UsersCount }).ToList();
                 // A new panel on every check drops the checkboxes and handlers from any earlier
                 // check.
                 _innerStackAvailableDomains = new StackPanel { Orientation = Orientation.Vertical };
@@ -186,7 +185,7 @@ public partial class SourceUsersConfigurationUserControl : UserControl
                 this.StatusTextBlock.Text = this.StatusInvalidcredentialsTextBlock.Text;
             }
 
-            this.FormGrid.RowDefinitions[7].Height = new GridLength(1, GridUnitType.Auto);
+            this.FormGrid.RowDefinitions[7].Height = GridLength.Auto;
             _isConnectionOk = false;
             _wizViewModel.NextButtonIsEnabled = IsNextButtonActive();
 
